@@ -13,8 +13,6 @@ using System.Data.OracleClient;
 using Microsoft.Office.Interop.Excel;
 
 using ReflectionStudio.Core.Events;
-using ReflectionStudio.Core.Configuration;
-using ReflectionStudio.Core.Controls;
 using ReflectionStudio.Core.Database;
 using ReflectionStudio.Core.Helpers;
 using ReflectionStudio.Components.UserControls;
@@ -52,6 +50,7 @@ namespace WPFExcelReport
         private ExcelX.ExcelLib.ExcelAgent m_exAgent;
         private DataTable tableUI;
         private string LASTINVDATE;
+        private DatePicker dateChooser;
         #endregion
 
         #region Funciton     

@@ -11,8 +11,6 @@ using System.Collections.Generic;
 using ExcelX.ExcelLib;
 using Microsoft.Office.Interop.Excel;
 using ReflectionStudio.Core.Events;
-using ReflectionStudio.Core.Configuration;
-using ReflectionStudio.Core.Controls;
 using ReflectionStudio.Core.Database;
 using ReflectionStudio.Core.Helpers;
 using ReflectionStudio.Components.UserControls;
