@@ -153,9 +153,8 @@ namespace WPFExcelReport
             this.exAgent.Open(Excelfile);
             this.exAgent.Company = this.strCompany;
             this.exAgent.strExcelFile = this.strExcelFile;            
-            // Month and day are not padded, so 1 November and 11 January both give "2024111".
-            // Output names can therefore collide.
-            String currentdate = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+            // Month and day are padded to two digits, so 1 November gives "20241101" and 11 January "20240111".
+            String currentdate = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00");
             xlsFilePath = @"Warehouse\质检单"+ currentdate + ".xls";
             // The time text has its colons removed because the value is used as a sheet or file
             // specifier, for example "14:05" becomes "1405".
