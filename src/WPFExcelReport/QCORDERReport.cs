@@ -107,29 +107,27 @@ namespace WPFExcelReport
         private void HideNullRows()
         {
             int num;
-            int x1;
-            int y1;
-            int x2;
-            int y2;
+            int firstRow;
+            int lastRow;
+            int firstColumn;
+            int lastColumn;
             try
             {
                 num = 0;
-                x1 = 1;
-                y1 = 1;
                 Object result = this.exAgent.GetCellValue(1, 1);
-                x1 = 5;
-                y1 = 26;
-                x2 = 6;
-                y2 = 7;
+                firstRow = 5;
+                lastRow = 26;
+                firstColumn = 6;
+                lastColumn = 7;
                 // Checks rows 5 to 26 and hides each row whose range from column 6 to column 7
                 // reads exactly "0".
-                for (int i = x1; i <= y1; i++)
+                for (int i = firstRow; i <= lastRow; i++)
                 {
-                    result = this.exAgent.GetRangeValue(i, i, x2, y2).Trim();
+                    result = this.exAgent.GetRangeValue(i, i, firstColumn, lastColumn).Trim();
                     if ((string)result == "0")
                     {
                         num++;
-                        exAgent.HideRows(i, x2, i, y2);
+                        exAgent.HideRows(i, firstColumn, i, lastColumn);
                     }
                 }                
             }
