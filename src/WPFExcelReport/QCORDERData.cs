@@ -148,7 +148,7 @@ namespace WPFExcelReport
         /// </summary>
         public DataSet GetCOLORDES(DataSet dsTarget, DataRow dwABPOS)
         {
-            string HQltable = "COLORDES";
+            string tableName = "COLORDES";
             try
             {
                 orlReadCommand = this.OracleDB.CreateCommand();
@@ -162,18 +162,18 @@ namespace WPFExcelReport
                 
                 if (dsResult.Tables.Count > 0)
                 {
-                    dsResult.Tables[0].TableName = HQltable;
+                    dsResult.Tables[0].TableName = tableName;
                     string columnName = "";
-                    foreach (DataRow r in dsResult.Tables[HQltable].Rows)
+                    foreach (DataRow r in dsResult.Tables[tableName].Rows)
                     {
                         columnName = "COLORDES";
                         // The text arrives as GB2312 bytes that were decoded as Latin-1. Encoding
                         // it back with ISO-8859-1 recovers the original bytes one to one, and
                         // those bytes are then decoded as gb2312.
                         byte[] btGB2312 = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(r[columnName].ToString().Trim());
-                        string HQLstr = System.Text.Encoding.GetEncoding("gb2312").GetString(btGB2312);
+                        string decodedText = System.Text.Encoding.GetEncoding("gb2312").GetString(btGB2312);
                         //当转换编码后保存这个新字符串到数据集的指定行的指定列去以供调用
-                        r[columnName] = HQLstr;
+                        r[columnName] = decodedText;
                         // Writing into dwABPOS changes the row of the QCORDER table that the
                         // caller is iterating.
                         dwABPOS["COLORDES"] = r["COLORDES"];
@@ -183,9 +183,9 @@ namespace WPFExcelReport
                 {
                     // The lookup table is cleared before each import so that the target set only
                     // ever holds the rows of the latest lookup.
-                    if (dsTarget.Tables.Contains(HQltable))
+                    if (dsTarget.Tables.Contains(tableName))
                     {
-                        dsTarget.Tables[HQltable].Clear();
+                        dsTarget.Tables[tableName].Clear();
                     }
                     dsTarget = this.ImportDataTable(dsTarget, t);
                 }
@@ -206,7 +206,7 @@ namespace WPFExcelReport
         /// </summary>
         public DataSet GetFACTORY(DataSet dsTarget, DataRow dwABPOS)
         {
-            string HQltable = "FACTORY";
+            string tableName = "FACTORY";
             try
             {                
                 orlReadCommand = this.OracleDB.CreateCommand();
@@ -222,23 +222,23 @@ namespace WPFExcelReport
                 
                 if (dsResult.Tables.Count > 0)
                 {
-                    dsResult.Tables[0].TableName = HQltable;
+                    dsResult.Tables[0].TableName = tableName;
                     string columnName = "";
-                    foreach (DataRow r in dsResult.Tables[HQltable].Rows)
+                    foreach (DataRow r in dsResult.Tables[tableName].Rows)
                     {
                         columnName = "FACTORY";
                         byte[] btGB2312 = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(r[columnName].ToString().Trim());
-                        string HQLstr = System.Text.Encoding.GetEncoding("gb2312").GetString(btGB2312);
+                        string decodedText = System.Text.Encoding.GetEncoding("gb2312").GetString(btGB2312);
                         //当转换编码后保存这个新字符串到数据集的指定行的指定列去以供调用
-                        r[columnName] = HQLstr;
+                        r[columnName] = decodedText;
                         dwABPOS["FACTORY"] = r["FACTORY"];
                     }
                 }
                 foreach (DataTable t in dsResult.Tables)
                 {
-                    if (dsTarget.Tables.Contains(HQltable))
+                    if (dsTarget.Tables.Contains(tableName))
                     {
-                        dsTarget.Tables[HQltable].Clear();
+                        dsTarget.Tables[tableName].Clear();
                     }
                     dsTarget = this.ImportDataTable(dsTarget, t);
                 }
